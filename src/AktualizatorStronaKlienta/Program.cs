@@ -1,0 +1,103 @@
+using AktualizatorStronaKlientaLib;
+using CommandLine;
+using GlobalHelper;
+using KryptografiaNS;
+using log4net;
+using Modele;
+using Newtonsoft.Json;
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Windows.Forms;
+
+namespace AktualizatorStronaKlienta
+{
+    static class Program
+    {
+        private static ILog logger = null;
+        
+        [STAThread]
+        static void Main(string[] args)
+        {
+            var basedir = AppDomain.CurrentDomain.BaseDirectory;
+
+            log4net.Config.XmlConfigurator.Configure(new System.IO.FileInfo(basedir + "AktualizatorStronaKlienta.config"));
+            logger = LogManager.GetLogger(typeof(Program));
+
+            RunWithParams(args);
+        }
+
+        private static void RunWithParams(string[] args)
+        {
+            if(logger != null) logger.Fatal("Atrybuty " + String.Join(",", UkryjHasla(args)));
+
+            Opcje argsOpcje = new Opcje();
+
+            Parser.Default.ParseArguments(args, argsOpcje);
+
+            if (argsOpcje.klient != null)
+            {
+                var klientsc = FTPM.FtpWebRequestPobierzKlienta(int.Parse(argsOpcje.klient), argsOpcje.ftpServer, KryptografiaNS.Kryptografia.SzyfrujDeszyfruj(argsOpcje.ftpUser, false), KryptografiaNS.Kryptografia.SzyfrujDeszyfruj(argsOpcje.ftpPass, false));
+                IocWorkflow.Klient1 = DeserializujKlienta(klientsc);
+                IocWorkflow.ConnectionString = argsOpcje.connectionString;
+                IocWorkflow.FormSto = argsOpcje.haslo;
+                IocWorkflow.Klient1.WorDictionary = new Dictionary<string, object>();
+                ((Dictionary<string, object>)IocWorkflow.Klient1.WorDictionary).Add("args", args);
+
+                switch (argsOpcje.akcja.ToLower())
+                {
+                    case "przygotowanie":
+                        IocWorkflow.WykonajPrzygotowanieDoAktualizacji(args);
+                        break;
+                    case "aktualizuj":
+                        IocWorkflow.WykonajAktualizacje();
+                        break;
+                    case "dokoncz":
+                        IocWorkflow.DokonczProcess();
+                        break;
+                    case "symulacja":
+                        IocWorkflow.SymulacjaProcess();
+                        break;
+                    case "dokonczsymulacja":
+                        IocWorkflow.SymulacjaProcessDokoncz();
+                        break;
+                    case "dokonczprzygotowanie":
+                        IocWorkflow.PrzygotowanieProcessDokoncz();
+                        break;
+                    case "aktualizacjaaktualizatora":
+                        IocWorkflow.WykonajAktualizacjeAktualizatora();
+                        break;
+                    case "kasujlogi":
+                        IocWorkflow.KasujLogi();
+                        break;
+                    default:
+                        break;
+                }
+            }
+        }
+
+        private static string[] UkryjHasla(string[] args)
+        {
+            var wynik = (string[])args.Clone();
+            for (int i = 0; i < wynik.Length; i++)
+            {
+                string arg = wynik[i] ?? string.Empty;
+                bool samaFlaga = arg == "-h" || arg == "-p" || arg == "--haslo" || arg == "--ftpPass";
+                if (samaFlaga && i + 1 < wynik.Length)
+                    wynik[++i] = "***";
+                else if (!samaFlaga && (arg.StartsWith("-h") || arg.StartsWith("-p") || arg.StartsWith("--haslo") || arg.StartsWith("--ftpPass")))
+                    wynik[i] = arg.Substring(0, 2) + "***";
+            }
+            return wynik;
+        }
+
+        private static Klient DeserializujKlienta(string klient)
+        {
+            Klient klientDeserialized = JsonConvert.DeserializeObject<Klient>(klient);
+
+            return klientDeserialized;
+        }
+
+
+    }
+}
