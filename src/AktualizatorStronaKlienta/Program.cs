@@ -33,7 +33,7 @@ namespace AktualizatorStronaKlienta
 
             Opcje argsOpcje = new Opcje();
 
-            Parser.Default.ParseArguments(args, argsOpcje);
+            Parser.Default.ParseArguments(() => argsOpcje, args);
 
             if (argsOpcje.klient != null)
             {
