@@ -13,8 +13,8 @@ echo stara >$T/app/a; echo nowa >$T/pak/a; touch $T/app/b $T/akt/nowy
 echo "UPDATE w SET v = 2" >$T/pak/1.sql
 echo "{Katalog:'$T/app',Pakiet:'$T/pak',PakietAktualizatora:'$T/akt'}" >$T/7.json
 szyfruj() { csharp -r:bin/AktualizatorStronaKlienta.exe -e "print(KryptografiaNS.Kryptografia.SzyfrujDeszyfruj(\"$1\", true));"; }
-U=$(szyfruj jan); ZLE=$(szyfruj zle)
-run() { mono bin/AktualizatorStronaKlienta.exe -a $1 -k 7 -c "Host=127.0.0.1;Username=postgres" -h tajne -u $U -f 127.0.0.1:2121 -p ${2:-$(szyfruj haslo)} &>/dev/null; }
+U=$(szyfruj jan); P=$(szyfruj haslo); ZLE=$(szyfruj zle)
+run() { mono bin/AktualizatorStronaKlienta.exe -a $1 -k 7 -c "Host=127.0.0.1;Username=postgres" -h tajne -u $U -f 127.0.0.1:2121 -p ${2:-$P} &>/dev/null; }
 pass=0; fail=0
 check() { if eval "$2"; then ((pass++)); else ((fail++)); echo "FAIL: $1"; fi; }
 job() { run $1; check $1 "$2"; }
