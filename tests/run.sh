@@ -29,7 +29,7 @@ job dokoncz '[ ! -e $T/app.nowa -a ! -e $T/app.kopia ]'
 job aktualizacjaaktualizatora '[ -f bin/nowy ]'
 job kasujlogi '[ -z "$(ls bin/logs)" ]'
 run przygotowanie $ZLE; KOD=$?
-check "-h, -p hidden in log" 'grep -q Atrybuty bin/logs/* && ! grep -qe tajne -e $ZLE bin/logs/*'
+check "-h, -p, -c hidden in log" 'grep -q Atrybuty bin/logs/* && ! grep -qe tajne -e $ZLE -e Username bin/logs/*'
 check "symulacja rolls back, aktualizuj commits" '[ $V = 12 ]'
 check "wrong FTP password" '[ $KOD != 0 -a ! -e $T/app.nowa ]'
 echo "$pass passed, $fail failed"

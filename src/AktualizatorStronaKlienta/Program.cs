@@ -82,10 +82,10 @@ namespace AktualizatorStronaKlienta
             for (int i = 0; i < wynik.Length; i++)
             {
                 string arg = wynik[i] ?? string.Empty;
-                bool samaFlaga = arg == "-h" || arg == "-p" || arg == "--haslo" || arg == "--ftpPass";
+                bool samaFlaga = arg == "-h" || arg == "-p" || arg == "-c" || arg == "--haslo" || arg == "--ftpPass" || arg == "--connectionString";
                 if (samaFlaga && i + 1 < wynik.Length)
                     wynik[++i] = "***";
-                else if (!samaFlaga && (arg.StartsWith("-h") || arg.StartsWith("-p") || arg.StartsWith("--haslo") || arg.StartsWith("--ftpPass")))
+                else if (!samaFlaga && (arg.StartsWith("-h") || arg.StartsWith("-p") || arg.StartsWith("-c") || arg.StartsWith("--haslo") || arg.StartsWith("--ftpPass") || arg.StartsWith("--connectionString")))
                     wynik[i] = arg.Substring(0, 2) + "***";
             }
             return wynik;
