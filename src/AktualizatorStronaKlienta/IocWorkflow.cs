@@ -14,7 +14,7 @@ namespace AktualizatorStronaKlientaLib
 
         public static Klient Klient1 { get; set; }
         public static string ConnectionString { get; set; }
-        public static string FormSto { get; set; }
+        public static string Haslo { get; set; }
 
         private static string Nowa { get { return Klient1.Katalog + ".nowa"; } }
 
@@ -68,7 +68,7 @@ namespace AktualizatorStronaKlientaLib
 
         private static void WykonajSkrypty(bool zatwierdz)
         {
-            var polaczenie = new NpgsqlConnection(ConnectionString + ";Password=" + FormSto);
+            var polaczenie = new NpgsqlConnection(ConnectionString + ";Password=" + Haslo);
             polaczenie.Open();
             var transakcja = polaczenie.BeginTransaction();
             foreach (string skrypt in Directory.GetFiles(Nowa, "*.sql").OrderBy(s => s))

@@ -40,7 +40,7 @@ namespace AktualizatorStronaKlienta
                 var klientsc = FTPM.FtpWebRequestPobierzKlienta(int.Parse(argsOpcje.klient), argsOpcje.ftpServer, KryptografiaNS.Kryptografia.SzyfrujDeszyfruj(argsOpcje.ftpUser, false), KryptografiaNS.Kryptografia.SzyfrujDeszyfruj(argsOpcje.ftpPass, false));
                 IocWorkflow.Klient1 = DeserializujKlienta(klientsc);
                 IocWorkflow.ConnectionString = argsOpcje.connectionString;
-                IocWorkflow.FormSto = argsOpcje.haslo;
+                IocWorkflow.Haslo = argsOpcje.haslo;
                 IocWorkflow.Klient1.WorDictionary = new Dictionary<string, object>();
                 ((Dictionary<string, object>)IocWorkflow.Klient1.WorDictionary).Add("args", args);
 
