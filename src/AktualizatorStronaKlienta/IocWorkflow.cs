@@ -12,49 +12,49 @@ namespace AktualizatorStronaKlientaLib
     {
         private static ILog logger = LogManager.GetLogger(typeof(IocWorkflow));
 
-        public static Klient Klient1 { get; set; }
+        public static Klient Klient { get; set; }
         public static string ConnectionString { get; set; }
         public static string Haslo { get; set; }
 
-        private static string Nowa { get { return Klient1.Katalog + ".nowa"; } }
+        private static string Nowa { get { return Klient.Katalog + ".nowa"; } }
 
         public static void WykonajPrzygotowanieDoAktualizacji(string[] args)
         {
-            KopiujKatalog(Klient1.Pakiet, Nowa);
+            KopiujKatalog(Klient.Pakiet, Nowa);
         }
 
         public static void PrzygotowanieProcessDokoncz()
         {
-            KopiujKatalog(Klient1.Katalog, Klient1.Katalog + ".kopia");
+            KopiujKatalog(Klient.Katalog, Klient.Katalog + ".kopia");
         }
 
         public static void SymulacjaProcess()
         {
-            KopiujKatalog(Klient1.Katalog, Klient1.Katalog + ".symulacja");
-            KopiujKatalog(Nowa, Klient1.Katalog + ".symulacja");
+            KopiujKatalog(Klient.Katalog, Klient.Katalog + ".symulacja");
+            KopiujKatalog(Nowa, Klient.Katalog + ".symulacja");
             WykonajSkrypty(false);
         }
 
         public static void SymulacjaProcessDokoncz()
         {
-            Kasuj(Klient1.Katalog + ".symulacja");
+            Kasuj(Klient.Katalog + ".symulacja");
         }
 
         public static void WykonajAktualizacje()
         {
             WykonajSkrypty(true);
-            KopiujKatalog(Nowa, Klient1.Katalog);
+            KopiujKatalog(Nowa, Klient.Katalog);
         }
 
         public static void DokonczProcess()
         {
             Kasuj(Nowa);
-            Kasuj(Klient1.Katalog + ".kopia");
+            Kasuj(Klient.Katalog + ".kopia");
         }
 
         public static void WykonajAktualizacjeAktualizatora()
         {
-            KopiujKatalog(Klient1.PakietAktualizatora, AppDomain.CurrentDomain.BaseDirectory);
+            KopiujKatalog(Klient.PakietAktualizatora, AppDomain.CurrentDomain.BaseDirectory);
         }
 
         public static void KasujLogi()

@@ -38,11 +38,11 @@ namespace AktualizatorStronaKlienta
             if (argsOpcje.klient != null)
             {
                 var klientsc = FTPM.FtpWebRequestPobierzKlienta(int.Parse(argsOpcje.klient), argsOpcje.ftpServer, KryptografiaNS.Kryptografia.SzyfrujDeszyfruj(argsOpcje.ftpUser, false), KryptografiaNS.Kryptografia.SzyfrujDeszyfruj(argsOpcje.ftpPass, false));
-                IocWorkflow.Klient1 = DeserializujKlienta(klientsc);
+                IocWorkflow.Klient = DeserializujKlienta(klientsc);
                 IocWorkflow.ConnectionString = argsOpcje.connectionString;
                 IocWorkflow.Haslo = argsOpcje.haslo;
-                IocWorkflow.Klient1.WorDictionary = new Dictionary<string, object>();
-                ((Dictionary<string, object>)IocWorkflow.Klient1.WorDictionary).Add("args", args);
+                IocWorkflow.Klient.WorDictionary = new Dictionary<string, object>();
+                ((Dictionary<string, object>)IocWorkflow.Klient.WorDictionary).Add("args", args);
 
                 switch (argsOpcje.akcja.ToLower())
                 {
