@@ -93,9 +93,7 @@ namespace AktualizatorStronaKlienta
 
         private static Klient DeserializujKlienta(string klient)
         {
-            Klient klientDeserialized = JsonConvert.DeserializeObject<Klient>(klient);
-
-            return klientDeserialized;
+            return JsonConvert.DeserializeObject<Klient>(klient);
         }
 
 
