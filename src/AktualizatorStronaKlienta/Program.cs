@@ -37,8 +37,8 @@ namespace AktualizatorStronaKlienta
 
             if (argsOpcje.klient != null)
             {
-                var klientsc = FTPM.FtpWebRequestPobierzKlienta(int.Parse(argsOpcje.klient), argsOpcje.ftpServer, KryptografiaNS.Kryptografia.SzyfrujDeszyfruj(argsOpcje.ftpUser, false), KryptografiaNS.Kryptografia.SzyfrujDeszyfruj(argsOpcje.ftpPass, false));
-                IocWorkflow.Klient = DeserializujKlienta(klientsc);
+                var klientJson = FTPM.FtpWebRequestPobierzKlienta(int.Parse(argsOpcje.klient), argsOpcje.ftpServer, KryptografiaNS.Kryptografia.SzyfrujDeszyfruj(argsOpcje.ftpUser, false), KryptografiaNS.Kryptografia.SzyfrujDeszyfruj(argsOpcje.ftpPass, false));
+                IocWorkflow.Klient = DeserializujKlienta(klientJson);
                 IocWorkflow.ConnectionString = argsOpcje.connectionString;
                 IocWorkflow.Haslo = argsOpcje.haslo;
                 IocWorkflow.Klient.WorDictionary = new Dictionary<string, object>();
