@@ -2,7 +2,7 @@ namespace Modele
 {
     public class Klient
     {
-        public object WorDictionary { get; set; }
+        public object WorkflowDictionary { get; set; }
         public string Katalog { get; set; }
         public string Pakiet { get; set; }
         public string PakietAktualizatora { get; set; }

@@ -41,8 +41,8 @@ namespace AktualizatorStronaKlienta
                 IocWorkflow.Klient = DeserializujKlienta(klientJson);
                 IocWorkflow.ConnectionString = argsOpcje.connectionString;
                 IocWorkflow.Haslo = argsOpcje.haslo;
-                IocWorkflow.Klient.WorDictionary = new Dictionary<string, object>();
-                ((Dictionary<string, object>)IocWorkflow.Klient.WorDictionary).Add("args", args);
+                IocWorkflow.Klient.WorkflowDictionary = new Dictionary<string, object>();
+                ((Dictionary<string, object>)IocWorkflow.Klient.WorkflowDictionary).Add("args", args);
 
                 switch (argsOpcje.akcja.ToLower())
                 {
